@@ -106,16 +106,13 @@ namespace J2_GetWeight_File_PI
         public static clsPluginSettings DeserializeFromXML(string XMLString)
         {
             // An empty XMLString gives a zero-length stream and therefore a fresh object with
-            // defaults rather than a deserialization error; a null XMLString throws on the Length
-            // read.
+            // defaults rather than a deserialization error; a null XMLString throws.
             clsPluginSettings iGetWeight_FileReturn = default;
             System.Xml.Serialization.XmlSerializer obj = new System.Xml.Serialization.XmlSerializer(typeof(clsPluginSettings));
             using (var xmlStream = new System.IO.MemoryStream())
             {
-                // The byte count comes from the string length, which only equals the ASCII byte
-                // count because ASCII maps each char to one byte; characters outside ASCII are
-                // written as '?'.
-                xmlStream.Write(System.Text.Encoding.ASCII.GetBytes(XMLString), 0, XMLString.Length);
+                // UTF-8, as SerializeToXML reads it, so a path outside ASCII comes back unchanged.
+                xmlStream.Write(System.Text.Encoding.UTF8.GetBytes(XMLString), 0, System.Text.Encoding.UTF8.GetByteCount(XMLString));
                 // The stream must be rewound after writing, otherwise the serializer would start
                 // reading at the end and find no content.
                 xmlStream.Seek(0L, System.IO.SeekOrigin.Begin);
