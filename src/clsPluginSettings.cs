@@ -112,7 +112,8 @@ namespace J2_GetWeight_File_PI
             using (var xmlStream = new System.IO.MemoryStream())
             {
                 // UTF-8, as SerializeToXML reads it, so a path outside ASCII comes back unchanged.
-                xmlStream.Write(System.Text.Encoding.UTF8.GetBytes(XMLString), 0, System.Text.Encoding.UTF8.GetByteCount(XMLString));
+                byte[] xmlBytes = System.Text.Encoding.UTF8.GetBytes(XMLString);
+                xmlStream.Write(xmlBytes, 0, xmlBytes.Length);
                 // The stream must be rewound after writing, otherwise the serializer would start
                 // reading at the end and find no content.
                 xmlStream.Seek(0L, System.IO.SeekOrigin.Begin);
