@@ -58,9 +58,11 @@ namespace J2_GetWeight_File_PI
                 // formatted with the current culture.
                 File.AppendAllText(oFIRequest.FullName, $"{ItemDesc}{Environment.NewLine}{UnitPrice.ToString()}");
                 var oSW = Stopwatch.StartNew();
-                // The loop polls every 100 ms, so a response is noticed at most about 100 ms after
-                // it appears, and the calling thread is blocked for the whole wait.
-                while (!File.Exists(oFIResponse.FullName))
+                // The loop polls every 100 ms and takes the response once its length has held for one
+                // poll and no program still has it open for writing, so a response is noticed about
+                // 100 to 200 ms after it is written, and the calling thread is blocked for the whole wait.
+                long lngResponseLength = -1;
+                while (!File.Exists(oFIResponse.FullName) || !ResponseIsWritten(oFIResponse.FullName, ref lngResponseLength))
                 {
                     // Both Shift and Ctrl must be held at the moment of a poll for the wait to be
                     // cancelled.
@@ -108,6 +110,27 @@ namespace J2_GetWeight_File_PI
             }
 
             return decimalReturn;
+        }
+
+        /// <summary>
+        /// True when the file's length is the one seen at the last poll and no program holds it open
+        /// for writing, so a response that the scale program is still writing is not read part-way.
+        /// </summary>
+        private static bool ResponseIsWritten(string FileName, ref long Length)
+        {
+            try
+            {
+                using (var oFS = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    long lngLastLength = Length;
+                    Length = oFS.Length;
+                    return Length == lngLastLength;
+                }
+            }
+            catch (IOException)
+            {
+                return false;
+            }
         }
 
         /// <summary>

@@ -49,7 +49,14 @@ namespace Tests
                 string request;
                 while (!File.Exists(Request) || (request = File.ReadAllText(Request)) == "")
                     Thread.Sleep(20);
-                File.WriteAllText(Response, answer);
+                // Written a character at a time, as a scale program still writing its response.
+                using (var oSW = new StreamWriter(new FileStream(Response, FileMode.Create, FileAccess.Write, FileShare.Read)))
+                    foreach (char c in answer)
+                    {
+                        oSW.Write(c);
+                        oSW.Flush();
+                        Thread.Sleep(40);
+                    }
                 return request;
             });
         }

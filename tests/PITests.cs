@@ -16,8 +16,8 @@ namespace Tests
         {
             using (var host = new Host())
             {
-                var scale = host.Scale(0.750m.ToString());
-                Assert.Equal(0.750m, host.Plugin.GetWeight("Apples", 1.99m, null, null));
+                var scale = host.Scale(1.234m.ToString());
+                Assert.Equal(1.234m, host.Plugin.GetWeight("Apples", 1.99m, null, null));
                 Assert.Equal($"Apples{Environment.NewLine}{1.99m}", await scale);
                 Assert.False(File.Exists(host.Request));
                 Assert.False(File.Exists(host.Response));
