@@ -32,15 +32,11 @@ namespace J2_GetWeight_File_PI
         /// Returns 0 when the wait ends with no response file or an exception is caught, and null
         /// only when a response file exists but its text is not a decimal.
         /// </summary>
-        public decimal? GetWeight(string ItemDesc, decimal UnitPrice, IBS_DAL.Transaction2 oTransaction, IBSPI.iCustomerDisplay oCDPlugin)
+        public decimal? GetWeight(string ItemDesc, decimal UnitPrice, IBS_DAL.Transaction2 oTransaction, iCustomerDisplay oCDPlugin)
         {
             decimal? decimalReturn = 0m;
             try
             {
-                // Only the settings value is used in the loop below, so this local has no effect
-                // on the wait.
-                int intTimeout = oSettings.Timeout;
-
                 var oFIRequest = new FileInfo(oSettings.RequestFileNameFullPath);
                 // Stale request and response files are removed first so an old response cannot be
                 // taken as the answer to this request.
@@ -53,10 +49,10 @@ namespace J2_GetWeight_File_PI
                 if (oFIResponse.Exists)
                     oFIResponse.Delete();
 
-                Trace.WriteLine(string.Format("Requesting weight for {0} @ {1}", ItemDesc, UnitPrice.ToString()), K_GetWeight_Tracer);
+                Trace.WriteLine(string.Format("Requesting weight for {0} @ {1}", ItemDesc, UnitPrice), K_GetWeight_Tracer);
                 // The request holds two lines, the description then the price, and the price is
                 // formatted with the current culture.
-                File.AppendAllText(oFIRequest.FullName, $"{ItemDesc}{Environment.NewLine}{UnitPrice.ToString()}");
+                File.AppendAllText(oFIRequest.FullName, $"{ItemDesc}{Environment.NewLine}{UnitPrice}");
                 var oSW = Stopwatch.StartNew();
                 // The loop polls every 100 ms and takes the response once its length has held for one
                 // poll and no program still has it open for writing, so a response is noticed about
@@ -66,7 +62,7 @@ namespace J2_GetWeight_File_PI
                 {
                     // Both Shift and Ctrl must be held at the moment of a poll for the wait to be
                     // cancelled.
-                    if (NORVORA.VirtualKey.get_KeyState(NORVORA.VirtualKey.enumVKey.SHIFT) && NORVORA.VirtualKey.get_KeyState(NORVORA.VirtualKey.enumVKey.CONTROL))
+                    if (VirtualKey.get_KeyState(VirtualKey.enumVKey.SHIFT) && VirtualKey.get_KeyState(VirtualKey.enumVKey.CONTROL))
                     {
                         Trace.WriteLine("User cancelled processing!", K_GetWeight_Tracer);
                         break;
@@ -95,7 +91,7 @@ namespace J2_GetWeight_File_PI
                     if (!decimalReturn.HasValue)
                         Trace.WriteLine($"Invalid response: '{weight}'. Could not parse into decimal!", K_GetWeight_Tracer);
                     else
-                        Trace.WriteLine($"Weight returned: {decimalReturn.ToString()}", K_GetWeight_Tracer);
+                        Trace.WriteLine($"Weight returned: {decimalReturn}", K_GetWeight_Tracer);
                     // The response is deleted after reading so the next call starts clean, whether
                     // or not it parsed.
                     oFIResponse.Delete();
@@ -322,7 +318,7 @@ namespace J2_GetWeight_File_PI
         {
             get
             {
-                return J2_GetWeight_File_PI.My.Resources.Resources.Get_Weight_J2_File;
+                return My.Resources.Resources.Get_Weight_J2_File;
             }
         }
 
@@ -343,7 +339,7 @@ namespace J2_GetWeight_File_PI
         /// The host must subscribe to SettingsAction before settings are read or saved; otherwise
         /// every settings access throws.
         /// </summary>
-        internal void RaiseSettingAction(ref PluginSettingsEventArgs e)
+        internal void RaiseSettingAction(PluginSettingsEventArgs e)
         {
             if (SettingsAction is object)
             {
@@ -367,7 +363,7 @@ namespace J2_GetWeight_File_PI
             oParam.SettingAction = PluginSettingsEventArgs.enumSettingAction.Get;
             oParam.Plugin = this;
             oParam.SettingName = "General";
-            RaiseSettingAction(ref oParam);
+            RaiseSettingAction(oParam);
             if (oParam.SettingValue is object)
             {
                 oSettings = clsPluginSettings.DeserializeFromXML(oParam.SettingValue);
@@ -378,7 +374,7 @@ namespace J2_GetWeight_File_PI
                 {
                     oParam.SettingValue = oSettings.SerializeToXML();
                     oParam.SettingAction = PluginSettingsEventArgs.enumSettingAction.Put;
-                    RaiseSettingAction(ref oParam);
+                    RaiseSettingAction(oParam);
                     // Clearing the cache forces the next access to reload the saved values from
                     // the host.
                     _oSettings = null;
@@ -397,7 +393,7 @@ namespace J2_GetWeight_File_PI
                 oParam.SettingAction = PluginSettingsEventArgs.enumSettingAction.Get;
                 oParam.Plugin = this;
                 oParam.SettingName = "General";
-                RaiseSettingAction(ref oParam);
+                RaiseSettingAction(oParam);
                 if (oParam.SettingValue is object)
                 {
                     _oSettings = clsPluginSettings.DeserializeFromXML(oParam.SettingValue);
@@ -424,7 +420,7 @@ namespace J2_GetWeight_File_PI
                 oParam.Plugin = this;
                 oParam.SettingName = "General";
                 oParam.SettingValue = _oSettings.SerializeToXML();
-                RaiseSettingAction(ref oParam);
+                RaiseSettingAction(oParam);
                 // The host signals a failed save by setting SettingValue to null.
                 if (oParam.SettingValue is null)
                 {
