@@ -107,8 +107,8 @@ namespace J2_GetWeight_File_PI
         {
             // An empty XMLString gives a zero-length stream and therefore a fresh object with
             // defaults rather than a deserialization error; a null XMLString throws.
-            clsPluginSettings iGetWeight_FileReturn = default;
-            System.Xml.Serialization.XmlSerializer obj = new System.Xml.Serialization.XmlSerializer(typeof(clsPluginSettings));
+            clsPluginSettings oSettings;
+            var oSerializer = new System.Xml.Serialization.XmlSerializer(typeof(clsPluginSettings));
             using (var xmlStream = new System.IO.MemoryStream())
             {
                 // UTF-8, as SerializeToXML reads it, so a path outside ASCII comes back unchanged.
@@ -118,13 +118,12 @@ namespace J2_GetWeight_File_PI
                 // reading at the end and find no content.
                 xmlStream.Seek(0L, System.IO.SeekOrigin.Begin);
                 if (xmlStream.Length > 0L)
-                    iGetWeight_FileReturn = (clsPluginSettings)obj.Deserialize(xmlStream);
+                    oSettings = (clsPluginSettings)oSerializer.Deserialize(xmlStream);
                 else
-                    iGetWeight_FileReturn = new clsPluginSettings();
-                xmlStream.Close();
+                    oSettings = new clsPluginSettings();
             }
 
-            return iGetWeight_FileReturn;
+            return oSettings;
         }
 
         /// <summary>
@@ -135,26 +134,25 @@ namespace J2_GetWeight_File_PI
         {
             // On any serialization failure the caller receives an empty string, which
             // DeserializeFromXML later turns back into default settings.
-            string string_SerializeToXMLReturn = "";
+            string strXML = "";
             try
             {
-                var obj = new System.Xml.Serialization.XmlSerializer(GetType());
-                using (var Stream = new System.IO.MemoryStream())
+                var oSerializer = new System.Xml.Serialization.XmlSerializer(GetType());
+                using (var xmlStream = new System.IO.MemoryStream())
                 {
-                    obj.Serialize(Stream, this);
+                    oSerializer.Serialize(xmlStream, this);
                     // Rewind before reading, since Serialize leaves the position at the end of the
                     // written XML.
-                    Stream.Seek(0L, System.IO.SeekOrigin.Begin);
-                    string_SerializeToXMLReturn = new System.IO.StreamReader(Stream, System.Text.Encoding.UTF8).ReadToEnd();
-                    Stream.Close();
+                    xmlStream.Seek(0L, System.IO.SeekOrigin.Begin);
+                    strXML = new System.IO.StreamReader(xmlStream, System.Text.Encoding.UTF8).ReadToEnd();
                 }
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 System.Diagnostics.Debugger.Break();
             }
 
-            return string_SerializeToXMLReturn;
+            return strXML;
         }
     }
 }
